@@ -1,0 +1,10 @@
+namespace Lorsavik.Web.Flow.Metadata
+{
+    /// <summary>
+    /// Class <see cref="WebflowModelReferencesFirstState"/>
+    /// </summary>
+     public class WebflowModelReferencesFirstState
+     {
+        public State WebflowModel2 { get; set; }
+     }
+}
