@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 
+[assembly: System.Web.PreApplicationStartMethod(typeof(Lorsavik.Web.Flow.PreApplicationStart), "Start")]
+
 namespace Lorsavik.Web.Flow
 {
     using System.Configuration;

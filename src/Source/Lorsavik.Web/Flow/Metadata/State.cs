@@ -44,6 +44,24 @@ namespace Lorsavik.Web.Flow.Metadata
         }
 
         /// <summary>
+        /// Called when the webflow enters this state.
+        /// </summary>
+        /// <param name="webflowContext">The webflow context.</param>
+        /// <param name="context">The controller context.</param>
+        public virtual void OnEnter(WebflowContext webflowContext, ControllerContext context)
+        {
+        }
+
+        /// <summary>
+        /// Called when the webflow leaves this state.
+        /// </summary>
+        /// <param name="webflowContext">The webflow context.</param>
+        /// <param name="context">The controller context.</param>
+        public virtual void OnLeave(WebflowContext webflowContext, ControllerContext context)
+        {
+        }
+
+        /// <summary>
         /// Gets a value indicating whether the specified route context is GET state request.
         /// </summary>
         /// <param name="context">The route context.</param>
