@@ -35,7 +35,6 @@ namespace Lorsavik.Web.Flow
                 if (!Values.ContainsKey("controller"))
                 {
                     mvcRoute.Defaults["controller"] = "Flow";
-                    mvcRoute.Defaults["action"] = "OnState";
                     mvcRoute.DataTokens["Namespaces"] = new[] { typeof(FlowController).Namespace };
                 }
             }
