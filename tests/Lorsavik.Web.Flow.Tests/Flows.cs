@@ -1,0 +1,66 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.Web.Mvc;
+using Lorsavik.Web.Flow.Fluent;
+using Lorsavik.Web.Flow.Metadata;
+
+namespace Lorsavik.Web.Flow.Tests
+{
+    [Serializable]
+    public class Signup
+    {
+        [Required]
+        public string Name { get; set; }
+
+        public int Age { get; set; }
+    }
+
+    /// <summary>Start -> Details -> Done, walked by the generic FlowController.</summary>
+    public class SignupFlow : WebflowModel<Signup>
+    {
+        public SignupFlow() : base("Signup")
+        {
+            this.RegisterStates(s => s
+                .State<ViewState>("Start").IsFirstStep().WithRoutes("SignupStart", null, "signup/start")
+                    .WithTransisions(t => t.Transition("next", "Details").Transition("skip", "Done").WithoutValidation())
+                .State<ViewState>("Details").WithRoutes("SignupDetails", null, "signup/details")
+                    .WithTransisions(t => t.Transition("next", "Done").If(m => m.Age >= 18).Transition("next", "Start").AsDefault())
+                .State<ViewState>("Done").IsEndStep().WithRoutes("SignupDone", null, "signup/done"));
+        }
+
+        public int Finished { get; set; }
+
+        public override void OnFinish(WebflowContext webflowContext)
+        {
+            Finished++;
+        }
+    }
+
+    /// <summary>Pick -> Done, taken by its own <see cref="OrderController"/>.</summary>
+    public class OrderFlow : WebflowModel<Signup>
+    {
+        public OrderFlow() : base("Order")
+        {
+            this.RegisterStates(s => s
+                .State<ViewState>("Pick").IsFirstStep().WithRoutes("OrderPick", null, "order/pick")
+                    .WithTransisions(t => t.Transition("next", "Done"))
+                .State<ViewState>("Done").IsEndStep().WithRoutes("OrderDone", null, "order/done"));
+        }
+    }
+
+    public class OrderController : FlowController
+    {
+        [WebflowAction]
+        public ActionResult Pick(string actionName)
+        {
+            ((Signup)this.WebflowContext.Model).Name = "picked";
+            return new WebflowResult(actionName);
+        }
+    }
+
+    public static class Flows
+    {
+        public static readonly SignupFlow Signup = new SignupFlow();
+        public static readonly OrderFlow Order = new OrderFlow();
+    }
+}
