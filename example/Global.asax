@@ -1,0 +1,1 @@
+<%@ Application Inherits="Lorsavik.Web.Flow.Example.Application" Language="C#" %>
