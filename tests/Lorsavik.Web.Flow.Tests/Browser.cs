@@ -19,11 +19,13 @@ namespace Lorsavik.Web.Flow.Tests
     public class Browser
     {
         private readonly Session session = new Session();
+        private Page last = new Page();
 
         static Browser()
         {
             HashtableWebflowCatalog.Instance.Register(Flows.Signup);
             HashtableWebflowCatalog.Instance.Register(Flows.Order);
+            WebflowElementResultProvider.RegisterAdapter<Receipt, ReceiptAdapter>();
             ViewEngines.Engines.Clear();
             ViewEngines.Engines.Add(new PageViewEngine());
             ControllerBuilder.Current.SetControllerFactory(new ControllerFactory());
@@ -37,8 +39,14 @@ namespace Lorsavik.Web.Flow.Tests
             return Send("GET", url, "", ajax);
         }
 
+        /// <summary>Posts <paramref name="form"/> with the hidden inputs of the last page, as a browser posts its form.</summary>
         public Page Post(string url, string form, bool ajax = false)
         {
+            foreach (System.Text.RegularExpressions.Match input in System.Text.RegularExpressions.Regex.Matches(last.Text ?? "", "<input name=\"([^\"]*)\" type=\"hidden\" value=\"([^\"]*)\""))
+            {
+                form += "&" + HttpUtility.UrlEncode(input.Groups[1].Value) + "=" + HttpUtility.UrlEncode(HttpUtility.HtmlDecode(input.Groups[2].Value));
+            }
+
             return Send("POST", url, form, ajax);
         }
 
@@ -75,6 +83,7 @@ namespace Lorsavik.Web.Flow.Tests
             response.Setup(r => r.Output).Returns(output);
             var http = new Mock<HttpContextBase> { DefaultValue = DefaultValue.Mock };
             http.Setup(h => h.Items).Returns(new Hashtable());
+            http.Setup(h => h.GetService(It.IsAny<System.Type>())).Returns(null);
             http.Setup(h => h.Session).Returns(session);
             http.Setup(h => h.Request).Returns(request.Object);
             http.Setup(h => h.Response).Returns(response.Object);
@@ -85,7 +94,7 @@ namespace Lorsavik.Web.Flow.Tests
             controller.Execute(requestContext);
             page.Text = output.ToString();
             page.Context = WebflowContext.GetCurrent(http.Object);
-            return page;
+            return last = page;
         }
 
         /// <summary>Finds controllers by name in the assemblies that ASP.NET's BuildManager would list from ~/bin.</summary>

@@ -18,14 +18,15 @@ namespace Lorsavik.Web.Flow.Tests
     /// <summary>Start -> Details -> Done, walked by the generic FlowController.</summary>
     public class SignupFlow : WebflowModel<Signup>
     {
-        public SignupFlow() : base("Signup")
+        public SignupFlow() : base("Signup") // Details binds only Age
         {
             this.RegisterStates(s => s
                 .State<ViewState>("Start").IsFirstStep().WithRoutes("SignupStart", null, "signup/start")
-                    .WithTransisions(t => t.Transition("next", "Details").Transition("skip", "Done").WithoutValidation())
+                    .WithTransisions(t => t.Transition("next", "Details").Transition("skip", "Done").WithoutValidation().AsDefault())
                 .State<ViewState>("Details").WithRoutes("SignupDetails", null, "signup/details")
                     .WithTransisions(t => t.Transition("next", "Done").If(m => m.Age >= 18).Transition("next", "Start").AsDefault())
                 .State<ViewState>("Done").IsEndStep().WithRoutes("SignupDone", null, "signup/done"));
+            ((ViewState)this["Details"]).IncludeFields = "Age";
         }
 
         public int Finished { get; set; }
@@ -36,7 +37,20 @@ namespace Lorsavik.Web.Flow.Tests
         }
     }
 
-    /// <summary>Pick -> Done, taken by its own <see cref="OrderController"/>.</summary>
+    /// <summary>A new element type, answered by <see cref="ReceiptAdapter"/>.</summary>
+    public class Receipt : State
+    {
+    }
+
+    public class ReceiptAdapter : WebflowElementResultAdapterBase<Receipt>
+    {
+        public override ActionResult CreateResult(Receipt element, ControllerContext context)
+        {
+            return new ContentResult { Content = element.Name + " for " + ((Signup)WebflowContext.GetCurrent(context.HttpContext).Model).Name };
+        }
+    }
+
+    /// <summary>Pick -> Done, taken by its own <see cref="OrderController"/>; Done is a <see cref="Receipt"/>.</summary>
     public class OrderFlow : WebflowModel<Signup>
     {
         public OrderFlow() : base("Order")
@@ -44,7 +58,7 @@ namespace Lorsavik.Web.Flow.Tests
             this.RegisterStates(s => s
                 .State<ViewState>("Pick").IsFirstStep().WithRoutes("OrderPick", null, "order/pick")
                     .WithTransisions(t => t.Transition("next", "Done"))
-                .State<ViewState>("Done").IsEndStep().WithRoutes("OrderDone", null, "order/done"));
+                .State<Receipt>("Done").IsEndStep().WithRoutes("OrderDone", null, "order/done"));
         }
     }
 

@@ -31,7 +31,8 @@ namespace Lorsavik.Web.Flow
                 webflowContext.OnAction(result.ActionName, filterContext);
             }
 
-            base.OnActionExecuted(filterContext);
+            // no base.OnActionExecuted: the controller's own [WebflowAccessable] saves the context once
+            // (saving it here too finished a flow twice at its end state)
         }
     }
 }
