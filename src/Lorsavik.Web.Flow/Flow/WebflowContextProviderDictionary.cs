@@ -56,7 +56,7 @@ namespace Lorsavik.Web.Flow
         public void DeleteContext(WebflowModel webflowModel, ControllerContext context, WebflowContext webflowContext)
         {
             IStoreLocationPolicy policy = webflowModel.StoreLocationPolicy ?? DefaultStoreLocation;
-            string key = policy.GetStoreLocation(null, context, StoreLocationOperation.Delete);
+            string key = policy.GetStoreLocation(webflowContext, context, StoreLocationOperation.Delete);
             this[key].DeleteContext(context, webflowContext);
         }
     }

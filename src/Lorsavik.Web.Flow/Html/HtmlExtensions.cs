@@ -112,7 +112,9 @@ namespace Lorsavik.Web.Flow.Html
             var webflow = WebflowContext.GetCurrent(html.ViewContext.HttpContext);
             if (webflow != null)
             {
-                if (!ActionTransition.TryParse(actionName, webflow, out transition))
+                // a history move ($Back, $GoTo) unwinds the history it is given: parse it on a copy
+                var history = new WebflowContext { Webflow = webflow.Webflow, History = new Stack<string>(webflow.History.Reverse()) };
+                if (!ActionTransition.TryParse(actionName, history, out transition))
                 {
                     transition = webflow.CurrentState.Transitions.FirstOrDefault(t => t.On == actionName);
                 }

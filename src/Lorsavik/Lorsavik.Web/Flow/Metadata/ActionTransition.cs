@@ -59,6 +59,7 @@ namespace Lorsavik.Web.Flow.Metadata
 
         private static State Back(WebflowContext context, string[] args)
         {
+            context.History.Pop(); // the current state
             var stateName = context.History.Pop();
 
             return context.Webflow[stateName];
