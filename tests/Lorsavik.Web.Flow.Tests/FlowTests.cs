@@ -31,7 +31,7 @@ namespace Lorsavik.Web.Flow.Tests
             Assert.Equal("/signup/done", browser.Post("/signup/details", "Name=Eve&Age=20&ActionName=next&ActionName.next=Next").Location);
             var finished = Flows.Signup.Finished;
             var done = browser.Get("/signup/done");
-            Assert.Equal("~/Views/Signup/Done.cshtml", done.ViewPath);
+            Assert.Equal("~/Views/Shared/Done.cshtml", done.ViewPath);
             var model = (Signup)done.ViewContext.ViewData.Model;
             Assert.Equal("Ann", model.Name); // Details binds only its IncludeFields
             Assert.Equal(20, model.Age);
@@ -44,9 +44,9 @@ namespace Lorsavik.Web.Flow.Tests
         [Fact]
         public void AFlowsOwnControllerRunsItsStateActionAndFallsBackToOnState()
         {
-            Assert.Equal("~/Views/Order/Pick.cshtml", browser.Get("/order/pick").ViewPath);
+            Assert.Equal("~/Flows/Order/Pick.cshtml", browser.Get("/order/pick").ViewPath);
             Assert.Equal("picked", ((Signup)browser.Get("/order/pick").Context.Model).Name);
-            Assert.Equal("/order/done", browser.Post("/order/pick", "ActionName=next").Location);
+            Assert.Equal("/order/done", browser.Post("/order/pick", "ActionName=Done").Location);
             Assert.Equal("Done for picked", browser.Get("/order/done").Text); // the adapter registered for Receipt
         }
 

@@ -25,7 +25,7 @@ namespace Lorsavik.Web.Flow.Tests
                     .WithTransisions(t => t.Transition("next", "Details").Transition("skip", "Done").WithoutValidation().AsDefault())
                 .State<ViewState>("Details").WithRoutes("SignupDetails", null, "signup/details")
                     .WithTransisions(t => t.Transition("next", "Done").If(m => m.Age >= 18).Transition("next", "Start").AsDefault())
-                .State<ViewState>("Done").IsEndStep().WithRoutes("SignupDone", null, "signup/done"));
+                .State<ViewState>("Done").IsEndStep().WithRoutes("SignupDone", null, "signup/done").WithView("~/Views/Shared/Done.cshtml"));
             ((ViewState)this["Details"]).IncludeFields = "Age";
         }
 
@@ -55,9 +55,9 @@ namespace Lorsavik.Web.Flow.Tests
     {
         public OrderFlow() : base("Order")
         {
-            this.RegisterStates(s => s
+            this.RegisterStates(s => s.WithDefaultViewPath("~/Flows/{0}/{1}.cshtml")
                 .State<ViewState>("Pick").IsFirstStep().WithRoutes("OrderPick", null, "order/pick")
-                    .WithTransisions(t => t.Transition("next", "Done"))
+                    .WithTransisions(t => t.Transition("Done"))
                 .State<Receipt>("Done").IsEndStep().WithRoutes("OrderDone", null, "order/done"));
         }
     }

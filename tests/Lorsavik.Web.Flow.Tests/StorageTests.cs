@@ -27,7 +27,7 @@ namespace Lorsavik.Web.Flow.Tests
             Assert.Equal("Ann", ((Signup)browser.Get("/signup/details").Context.Model).Name);
             Assert.Equal("/signup/done", browser.Post("/signup/details", "Age=20&ActionName=next&ActionName.next=Next").Location);
             var done = browser.Get("/signup/done");
-            Assert.Equal("~/Views/Signup/Done.cshtml", done.ViewPath);
+            Assert.Equal("~/Views/Shared/Done.cshtml", done.ViewPath);
             Assert.DoesNotContain("__WebflowContext__", done.Text);
         }
 
