@@ -1,8 +1,12 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Web;
+using System.Web.Mvc;
 using Lorsavik.Web.Flow.Metadata;
+using Moq;
 using Xunit;
 
 namespace Lorsavik.Web.Flow.Tests
@@ -74,6 +78,8 @@ namespace Lorsavik.Web.Flow.Tests
             }
 
             Assert.Equal("Booked", catalog.Load("Trip").FirstState.Name);
+            var context = new ControllerContext(Mock.Of<HttpContextBase>(h => h.Items == new Hashtable()), new System.Web.Routing.RouteData(), new FlowController());
+            Assert.Equal("Booked", new WebflowManager(catalog).Load(context, "Trip").CurrentState.Name);
             Assert.Throws<ArgumentException>(() => catalog.Load("Nowhere"));
         }
     }

@@ -37,7 +37,7 @@ namespace Lorsavik.Web.Flow.Metadata
 
         public virtual void OnStart(WebflowContext webflowContext)
         {
-            webflowContext.Model = Activator.CreateInstance(Model);
+            webflowContext.Model = Model == null ? null : Activator.CreateInstance(Model); // a model read from a .webflow file has no type
         }
 
         public virtual void OnFinish(WebflowContext webflowContext)
