@@ -113,8 +113,8 @@ namespace Lorsavik.Web.Flow.Html
             if (webflow != null)
             {
                 // a history move ($Back, $GoTo) unwinds the history it is given: parse it on a copy
-                var history = new WebflowContext { Webflow = webflow.Webflow, History = new Stack<string>(webflow.History.Reverse()) };
-                if (!ActionTransition.TryParse(actionName, history, out transition))
+                var copy = new WebflowContext { Webflow = webflow.Webflow, History = new Stack<string>(webflow.History.Reverse()) };
+                if (!ActionTransition.TryParse(actionName, copy, out transition))
                 {
                     transition = webflow.CurrentState.Transitions.FirstOrDefault(t => t.On == actionName);
                 }
