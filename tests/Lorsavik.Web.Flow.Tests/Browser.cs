@@ -34,9 +34,9 @@ namespace Lorsavik.Web.Flow.Tests
         /// <summary>What a rendered view writes, with the view's HtmlHelper.</summary>
         public System.Func<HtmlHelper, object> View { get; set; }
 
-        public Page Get(string url, bool ajax = false)
+        public Page Get(string url)
         {
-            return Send("GET", url, "", ajax);
+            return Send("GET", url, "", false);
         }
 
         /// <summary>Posts <paramref name="form"/> with the hidden inputs of the last page, as a browser posts its form.</summary>

@@ -42,10 +42,11 @@ namespace Lorsavik.Web.Flow.Tests
         }
 
         [Fact]
-        public void AFlowsOwnControllerRunsItsStateActionAndFallsBackToOnState()
+        public void AFlowsOwnControllerRunsItsStateActionAndFallsBackToOnStateAndItsAdapter()
         {
-            Assert.Equal("~/Flows/Order/Pick.cshtml", browser.Get("/order/pick").ViewPath);
-            Assert.Equal("picked", ((Signup)browser.Get("/order/pick").Context.Model).Name);
+            var pick = browser.Get("/order/pick");
+            Assert.Equal("~/Flows/Order/Pick.cshtml", pick.ViewPath);
+            Assert.Equal("picked", ((Signup)pick.Context.Model).Name);
             Assert.Equal("/order/done", browser.Post("/order/pick", "ActionName=Done").Location);
             Assert.Equal("Done for picked", browser.Get("/order/done").Text); // the adapter registered for Receipt
         }
