@@ -58,6 +58,7 @@ namespace Lorsavik.Web.Flow
             }
 
 
+            model.Name = alias;
             webflowTable[alias] = model;
             model.RegisterRoutes(RouteTable.Routes);
         }

@@ -23,6 +23,12 @@ namespace Lorsavik.Web.Flow.Tests
             Assert.Same(model, catalog.Load("Alias"));
             catalog.Unregister("Empty");
             Assert.Equal(new[] { "Alias" }, catalog.Select(e => e.Key));
+
+            HashtableWebflowCatalog.Instance.Register(new ShopFlow(), "Buy"); // walked under the alias alone
+            var browser = new Browser();
+            Assert.Equal("~/Views/Shop/Start.cshtml", browser.Get("/buy/start").ViewPath);
+            Assert.Equal("/buy/done", browser.Post("/buy/start", "Name=Ann&ActionName=next&ActionName.next=Next").Location);
+            Assert.Equal("~/Views/Shop/Done.cshtml", browser.Get("/buy/done").ViewPath);
         }
 
         [Fact]

@@ -72,6 +72,17 @@ namespace Lorsavik.Web.Flow.Tests
         }
     }
 
+    /// <summary>Start -> Done, named "Shop" and registered only under the alias "Buy".</summary>
+    public class ShopFlow : WebflowModel<Signup>
+    {
+        public ShopFlow() : base("Shop")
+        {
+            this.RegisterStates(s => s
+                .State<ViewState>("Start").IsFirstStep().WithRoutes("BuyStart", null, "buy/start").WithTransisions(t => t.Transition("next", "Done"))
+                .State<ViewState>("Done").IsEndStep().WithRoutes("BuyDone", null, "buy/done"));
+        }
+    }
+
     public static class Flows
     {
         public static readonly SignupFlow Signup = new SignupFlow();
