@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Lorsavik.Web.Flow.Tests
 {
-    /// <summary>$Back and $GoTo from the buttons and links that a view on Details renders, with either storage.</summary>
+    /// <summary>$Back and $GoTo from the buttons and links that a view on Details (and $Back on Start) renders, with either storage.</summary>
     public class HistoryTests : IDisposable
     {
         private readonly Browser browser = new Browser();
@@ -37,6 +37,9 @@ namespace Lorsavik.Web.Flow.Tests
         {
             Details(hiddenField);
             Assert.Equal("/signup/start", browser.Post("/signup/details", "ActionName.$Back=Back").Location);
+            browser.View = html => string.Concat(html.FlowForm(), html.FlowButton("Back", "$Back"));
+            browser.Get("/signup/start");
+            Assert.Equal("/signup/start", browser.Post("/signup/start", "ActionName.$Back=Back").Location); // the first state has none before it
             Assert.Equal(new[] { "Start" }, browser.Get("/signup/start").Context.History.ToArray());
             Assert.Equal("/signup/details", browser.Post("/signup/start", "Name=Ann&ActionName=next&ActionName.next=Next").Location);
         }

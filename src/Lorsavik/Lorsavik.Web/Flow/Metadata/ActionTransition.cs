@@ -59,8 +59,8 @@ namespace Lorsavik.Web.Flow.Metadata
 
         private static State Back(WebflowContext context, string[] args)
         {
-            context.History.Pop(); // the current state
-            var stateName = context.History.Pop();
+            var currentStateName = context.History.Pop(); // the current state
+            var stateName = context.History.Count > 0 ? context.History.Pop() : currentStateName;
 
             return context.Webflow[stateName];
         }
