@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Web;
 using System.Web.Mvc;
+using System.Web.UI;
 using Lorsavik.Web.Flow.Html;
 using Lorsavik.Web.Flow.Metadata;
 using Moq;
@@ -29,6 +31,9 @@ namespace Lorsavik.Web.Flow.Tests
             var done = browser.Get("/signup/done");
             Assert.Equal("~/Views/Shared/Done.cshtml", done.ViewPath);
             Assert.DoesNotContain("__WebflowContext__", done.Text);
+            var unsigned = new StringWriter(); // a context written without the server's key is refused
+            new LosFormatter().Serialize(unsigned, browser.Get("/signup/start").Context);
+            Assert.Throws<HttpException>(() => new Browser().Post("/signup/start", "Name=Eve&ActionName=next&ActionName.next=Next&__WebflowContext__=" + HttpUtility.UrlEncode(unsigned.ToString())));
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace Lorsavik.Web.Flow
                                     "TempData", new TempDataWebflowContextProvider()
                                 },
                                 {
-                                    "HiddenField", new HiddenFieldWebflowContextProvider(new LosFormatterWrapper(new LosFormatter()))
+                                    "HiddenField", new HiddenFieldWebflowContextProvider(new LosFormatterWrapper(new LosFormatter(true, "Lorsavik.Web.Flow")))
                                 }
                             };
         }
