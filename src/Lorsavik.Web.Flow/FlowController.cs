@@ -90,7 +90,7 @@ namespace Lorsavik.Web.Flow
         /// <returns>True, if the update was successful; otherwise False</returns>
         protected virtual bool TryUpdateModel(Type type, object model, IValueProvider form)
         {
-            MethodInfo method = tryUpdateModel2.MakeGenericMethod(type);
+            MethodInfo method = tryUpdateModelMethod.MakeGenericMethod(type);
             return (bool)method.Invoke(this, new[] { model, form });
         }
 
@@ -104,11 +104,11 @@ namespace Lorsavik.Web.Flow
         /// <returns>True, if the update was successful; otherwise False</returns>
         protected virtual bool TryUpdateModel(Type type, object model, string[] includeProperties, IValueProvider form)
         {
-            MethodInfo method = tryUpdateModel5.MakeGenericMethod(type);
+            MethodInfo method = tryUpdateModelIncludingMethod.MakeGenericMethod(type);
             return (bool)method.Invoke(this, new[] { model, includeProperties, form });
         }
 
-        private static readonly MethodInfo tryUpdateModel2 = typeof(Controller)
+        private static readonly MethodInfo tryUpdateModelMethod = typeof(Controller)
             .GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
             .Where(m =>
                 m.Name == "TryUpdateModel" &&
@@ -117,7 +117,7 @@ namespace Lorsavik.Web.Flow
                 m.GetParameters()[1].ParameterType == typeof(IValueProvider))
             .Single();
 
-        private static readonly MethodInfo tryUpdateModel5 = typeof(Controller)
+        private static readonly MethodInfo tryUpdateModelIncludingMethod = typeof(Controller)
             .GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
             .Where(m =>
                 m.Name == "TryUpdateModel" &&
