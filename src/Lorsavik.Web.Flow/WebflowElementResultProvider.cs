@@ -11,11 +11,11 @@ namespace Lorsavik.Web.Flow
     public class WebflowElementResultProvider
     {
         internal static readonly Dictionary<Type, Func<IWebflowElementResultAdapter>> Adapters;
-        private static readonly object Obj;
+        private static readonly object SyncRoot;
 
         static WebflowElementResultProvider()
         {
-            Obj = new Object();
+            SyncRoot = new Object();
             Adapters = new Dictionary<Type, Func<IWebflowElementResultAdapter>>();
             Initialize();
         }
@@ -29,7 +29,7 @@ namespace Lorsavik.Web.Flow
             where TElement : IExecutionObject
             where TResultAdapter : IWebflowElementResultAdapter, new()
         {
-            lock (Obj)
+            lock (SyncRoot)
             {
                 Adapters[typeof (TElement)] = () => { return new TResultAdapter(); };
             }
