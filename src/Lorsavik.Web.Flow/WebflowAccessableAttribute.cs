@@ -43,7 +43,7 @@ namespace Lorsavik.Web.Flow
                 var param = filterContext.HttpContext.Request[this.NameByParam];
                 if (param != null)
                 {
-                    name = param.ToString();
+                    name = param;
                 }
             }
 

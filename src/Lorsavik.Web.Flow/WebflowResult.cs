@@ -68,9 +68,7 @@ namespace Lorsavik.Web.Flow
 
             WebflowContext webflowContext = WebflowContext.GetCurrent(context.HttpContext);
 
-            Type type = webflowContext.CurrentElement.GetType();
-            Func<IWebflowElementResultAdapter> func = WebflowElementResultProvider.Adapters[type];
-            IWebflowElementResultAdapter adapter = func.Invoke();
+            IWebflowElementResultAdapter adapter = WebflowElementResultProvider.Adapters[webflowContext.CurrentElement.GetType()].Invoke();
 
             ActionResult result = adapter.CreateResult(webflowContext.CurrentElement, context);
 

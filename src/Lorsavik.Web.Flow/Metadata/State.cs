@@ -83,7 +83,7 @@ namespace Lorsavik.Web.Flow.Metadata
         /// <returns></returns>
         private static System.Collections.Generic.KeyValuePair<string, object> ToKeyValuePair(System.Collections.Generic.KeyValuePair<string, object> routeData)
         {
-            return new System.Collections.Generic.KeyValuePair<string, object>(routeData.Key, (object)(routeData.Value ?? string.Empty).ToString());
+            return new System.Collections.Generic.KeyValuePair<string, object>(routeData.Key, (routeData.Value ?? string.Empty).ToString());
         }
     }
 }
