@@ -27,18 +27,18 @@ namespace Lorsavik.Web.Flow.Html
         {
             var transition = GetTransitionFor(html, actionName);
 
-            var sb = new TagBuilder("input");
-            sb.MergeAttributes(htmlAttributes);
-            sb.MergeAttribute("name", string.Format("ActionName.{0}", actionName), true);
-            sb.MergeAttribute("type", "submit");
-            sb.MergeAttribute("value", buttonText);
+            var button = new TagBuilder("input");
+            button.MergeAttributes(htmlAttributes);
+            button.MergeAttribute("name", string.Format("ActionName.{0}", actionName), true);
+            button.MergeAttribute("type", "submit");
+            button.MergeAttribute("value", buttonText);
 
             if (transition != null) // there should be no transition during webflow initialization (in entry action)
             {
-                sb.MergeAttribute("data-flow-default", transition.IsDefault.ToString().ToLower());
+                button.MergeAttribute("data-flow-default", transition.IsDefault.ToString().ToLower());
                 if (!transition.RequireValidModel)
                 {
-                    sb.MergeAttribute("data-val-ignore-rules", (!transition.RequireValidModel).ToString().ToLower());
+                    button.MergeAttribute("data-val-ignore-rules", (!transition.RequireValidModel).ToString().ToLower());
                 }
             }
 
@@ -47,7 +47,7 @@ namespace Lorsavik.Web.Flow.Html
             actionInput.MergeAttribute("type", HtmlHelper.GetInputTypeString(InputType.Hidden));
             actionInput.MergeAttribute("value", actionName);
 
-            return MvcHtmlString.Create(sb.ToString(TagRenderMode.SelfClosing) + actionInput.ToString(TagRenderMode.SelfClosing));
+            return MvcHtmlString.Create(button.ToString(TagRenderMode.SelfClosing) + actionInput.ToString(TagRenderMode.SelfClosing));
         }
 
         public static MvcHtmlString FlowImageButton(this HtmlHelper html, string imageUrl, string imageText, string actionName)
