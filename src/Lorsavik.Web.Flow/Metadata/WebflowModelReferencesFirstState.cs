@@ -5,6 +5,6 @@ namespace Lorsavik.Web.Flow.Metadata
     /// </summary>
      public class WebflowModelReferencesFirstState
      {
-        public State WebflowModel2 { get; set; }
+        public State FirstState { get; set; }
      }
 }
