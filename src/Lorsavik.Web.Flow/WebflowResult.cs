@@ -1,7 +1,5 @@
 namespace Lorsavik.Web.Flow
 {
-    using System;
-
     using System.Web.Mvc;
     using Lorsavik.Web.Flow.Metadata;
 
